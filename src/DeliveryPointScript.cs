@@ -72,47 +72,47 @@ public class DeliveryPointScript : MonoBehaviour
                 {
                     Invoke("LevelDialogIn", 0.5f);
                 }
-            }
 
-            // Unlocking only advances when the level just finished is the highest one unlocked.
-            // Replaying an earlier level leaves "Level" alone. Level 8 is last, so there is no
-            // branch for it.
-            if (PlayerPrefs.GetInt("levelConditions") == PlayerPrefs.GetInt("Level"))
-            {
-                if (PlayerPrefs.GetInt("Level") == 1)
+                // Unlocking only advances when the level just finished is the highest one unlocked.
+                // Replaying an earlier level leaves "Level" alone. Level 8 is last, so there is no
+                // branch for it.
+                if (PlayerPrefs.GetInt("levelConditions") == PlayerPrefs.GetInt("Level"))
                 {
-                    print("L1");
-                    PlayerPrefs.SetInt("Level", 2);
-                }
-                else if (PlayerPrefs.GetInt("Level") == 2)
-                {
-                    print("L2");
-                    PlayerPrefs.SetInt("Level", 3);
-                }
-                else if (PlayerPrefs.GetInt("Level") == 3)
-                {
-                    print("L3");
-                    PlayerPrefs.SetInt("Level", 4);
-                }
-                else if (PlayerPrefs.GetInt("Level") == 4)
-                {
-                    print("L4");
-                    PlayerPrefs.SetInt("Level", 5);
-                }
-                else if (PlayerPrefs.GetInt("Level") == 5)
-                {
-                    print("L5");
-                    PlayerPrefs.SetInt("Level", 6);
-                }
-                else if (PlayerPrefs.GetInt("Level") == 6)
-                {
-                    print("L6");
-                    PlayerPrefs.SetInt("Level", 7);
-                }
-                else if (PlayerPrefs.GetInt("Level") == 7)
-                {
-                    print("L7");
-                    PlayerPrefs.SetInt("Level", 8);
+                    if (PlayerPrefs.GetInt("Level") == 1)
+                    {
+                        print("L1");
+                        PlayerPrefs.SetInt("Level", 2);
+                    }
+                    else if (PlayerPrefs.GetInt("Level") == 2)
+                    {
+                        print("L2");
+                        PlayerPrefs.SetInt("Level", 3);
+                    }
+                    else if (PlayerPrefs.GetInt("Level") == 3)
+                    {
+                        print("L3");
+                        PlayerPrefs.SetInt("Level", 4);
+                    }
+                    else if (PlayerPrefs.GetInt("Level") == 4)
+                    {
+                        print("L4");
+                        PlayerPrefs.SetInt("Level", 5);
+                    }
+                    else if (PlayerPrefs.GetInt("Level") == 5)
+                    {
+                        print("L5");
+                        PlayerPrefs.SetInt("Level", 6);
+                    }
+                    else if (PlayerPrefs.GetInt("Level") == 6)
+                    {
+                        print("L6");
+                        PlayerPrefs.SetInt("Level", 7);
+                    }
+                    else if (PlayerPrefs.GetInt("Level") == 7)
+                    {
+                        print("L7");
+                        PlayerPrefs.SetInt("Level", 8);
+                    }
                 }
             }
         }
