@@ -45,7 +45,7 @@ public static class Program
                 Engine.Held.Remove(key);
                 break;
             case "wait":
-                for (int i = (int)Math.Round(float.Parse(rest, CultureInfo.InvariantCulture) / Step); i > 0 && !Engine.Quitting; i--)
+                for (int i = (int)Math.Round(float.Parse(rest, CultureInfo.InvariantCulture) / Step); i > 0; i--)
                     Engine.Frame(Step);
                 break;
             case "enter":

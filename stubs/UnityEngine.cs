@@ -171,11 +171,6 @@ namespace UnityEngine
 
         public Transform transform { get { return gameObject.transform; } }
         public string name { get { return gameObject.name; } }
-
-        public T GetComponent<T>()
-        {
-            return gameObject.GetComponent<T>();
-        }
     }
 
     /// <summary>No parents: the local and the world values are one.</summary>
