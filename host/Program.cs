@@ -67,12 +67,12 @@ public static class Program
         foreach (GameObject o in Engine.objects)
         {
             string line = $"  {o.name}: active {o.activeSelf}, position {Format(o.transform.localPosition)}";
-            if (o.GetComponent<Image>() != null)
-                line += $", alpha {o.GetComponent<Image>().color.a}";
-            if (o.GetComponent<tk2dTextMesh>() != null)
-                line += $", text \"{o.GetComponent<tk2dTextMesh>().text}\"";
-            if (o.GetComponent<Rigidbody>() != null)
-                line += $", isKinematic {o.GetComponent<Rigidbody>().isKinematic}";
+            if (o.GetComponent<Image>() is Image image)
+                line += $", alpha {image.color.a}";
+            if (o.GetComponent<tk2dTextMesh>() is tk2dTextMesh mesh)
+                line += $", text \"{mesh.text}\"";
+            if (o.GetComponent<Rigidbody>() is Rigidbody body)
+                line += $", isKinematic {body.isKinematic}";
             Console.WriteLine(line + $", scale {Format(o.transform.localScale)}");
         }
     }
