@@ -273,6 +273,7 @@ public class GamePlayScript : MonoBehaviour
     /// </summary>
     void btnResume()
     {
+        StopAllCoroutines();
         Time.timeScale = 1;
         AudioListener.pause = false;
         iTween.MoveTo(GameObject.Find("PauseMenu"), iTween.Hash("x", -10f, "y", 0f, "time", 2, "islocal", true, "easetype", iTween.EaseType.easeInBack, "oncomplete", "ColorChangeToOneForResume", "oncompletetarget", this.gameObject));

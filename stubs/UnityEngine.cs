@@ -207,9 +207,14 @@ namespace UnityEngine
 
         public void StartCoroutine(IEnumerator routine)
         {
-            Engine.Routine running = new Engine.Routine { steps = routine };
+            Engine.Routine running = new Engine.Routine { steps = routine, owner = this };
             Engine.routines.Add(running);
             Engine.Step(running);
+        }
+
+        public void StopAllCoroutines()
+        {
+            Engine.routines.RemoveAll(running => running.owner == this);
         }
 
         /// <summary>Calls the method of that name, private ones too, after that many seconds of scaled time.</summary>
@@ -235,6 +240,7 @@ namespace UnityEngine
         {
             public IEnumerator steps;
             public float wait;
+            public MonoBehaviour owner;
         }
 
         /// <summary>Builds the named scene's objects; the host sets it.</summary>

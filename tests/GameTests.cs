@@ -247,6 +247,11 @@ public class GameTests
         Type("wait 1");
         AssertAt("TimerBg", 0, 1.7f);
         Assert.NotEqual(frozen, Timer);
+
+        // Resumed before the pause's freeze was due: time keeps running.
+        Type("tap btnPause", "wait 1", "tap btnResume", "wait 3");
+        Assert.Equal(1, Time.timeScale);
+        AssertAt("PauseMenu", -10, 0);
     }
 
     [Fact]
