@@ -51,7 +51,7 @@ public class LevelsScript : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (Input.GetKey(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape))
             Application.LoadLevel("0_MainMenu");
     }
 

@@ -22,9 +22,7 @@ public class MainMenuEfftecs : MonoBehaviour
     }
     void Update()
     {
-        // GetKey is true on every frame the key is held, so the dialog tween is restarted each
-        // frame.
-        if (Input.GetKey(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
             iTween.MoveTo(GameObject.Find("Dialog"), iTween.Hash("x", 0, "time", 2, "delay", 0.5f, "easetype", iTween.EaseType.easeOutBack));
             btnPress = true;

@@ -60,6 +60,12 @@ namespace UnityEngine
         {
             return Engine.Held.Contains(key);
         }
+
+        /// <summary>Only on the frame the key goes down.</summary>
+        public static bool GetKeyDown(KeyCode key)
+        {
+            return Engine.Held.Contains(key) && !Engine.heldBefore.Contains(key);
+        }
     }
 
     public static class Time
@@ -248,6 +254,7 @@ namespace UnityEngine
         public static string Scene;
         public static bool Quitting;
         public static readonly HashSet<KeyCode> Held = new HashSet<KeyCode>();
+        internal static readonly HashSet<KeyCode> heldBefore = new HashSet<KeyCode>();
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Routine> routines = new List<Routine>();
         internal static string pending;
@@ -274,6 +281,8 @@ namespace UnityEngine
             foreach (Routine running in routines.ToList())
                 if ((running.wait -= Time.deltaTime) <= 0)
                     Step(running);
+            heldBefore.Clear();
+            heldBefore.UnionWith(Held);
             if (pending != null)
                 Load(pending);
         }
