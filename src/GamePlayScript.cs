@@ -14,11 +14,11 @@ public class GamePlayScript : MonoBehaviour
     public GameObject forward;
     public GameObject reverse;
     /// <summary>
-    /// onetime pauses the countdown until the intro panel is dismissed. twotime makes the time-out
-    /// branch run only once.
+    /// countdownStopped holds the countdown until the intro panel is dismissed. timeUpHandled makes the
+    /// time-out branch run only once.
     /// </summary>
-    private bool onetime;
-    private bool twotime;
+    private bool countdownStopped;
+    private bool timeUpHandled;
 
     private float Count = 10;
     // Use this for initialization
@@ -32,8 +32,8 @@ public class GamePlayScript : MonoBehaviour
         GameManager.Instance.win = false;
         GameManager.Instance.arrowFollow = false;
 
-        onetime = true;
-        twotime = false;
+        countdownStopped = true;
+        timeUpHandled = false;
 
         timer = GameObject.Find("Timer").GetComponent<tk2dTextMesh>();
         ColorChangeToZero();
@@ -184,7 +184,7 @@ public class GamePlayScript : MonoBehaviour
 
         // Fires once, the first frame Count drops below 1. If the level was already won, it only
         // stops the clock and shows no "TimesUp".
-        if (Count < 1 && twotime != true)
+        if (Count < 1 && timeUpHandled != true)
         {
 
             if (GameManager.Instance.win != true)
@@ -198,14 +198,14 @@ public class GamePlayScript : MonoBehaviour
 
             }
 
-            // Setting onetime also freezes the timer text at its last value.
-            onetime = true;
-            twotime = true;
+            // Setting countdownStopped also freezes the timer text at its last value.
+            countdownStopped = true;
+            timeUpHandled = true;
 
 
         }
 
-        if (onetime != true)
+        if (countdownStopped != true)
         {
             Count -= Time.deltaTime;
 
@@ -293,7 +293,7 @@ public class GamePlayScript : MonoBehaviour
 
     public void ColorChangeToOne()
     {
-        onetime = false;
+        countdownStopped = false;
         Truck.GetComponent<Rigidbody>().isKinematic = false;
         GameObject.Find("Gas").GetComponent<UnityEngine.UI.Image>().color = new Color(1, 1, 1, 1);
         GameObject.Find("Brake").GetComponent<UnityEngine.UI.Image>().color = new Color(1, 1, 1, 1);
