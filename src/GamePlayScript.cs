@@ -224,8 +224,8 @@ public class GamePlayScript : MonoBehaviour
     {
         // There is no upper bound here. Calling this after level 8 would store 9, which has no
         // branch in Start.
-        int Tlvl = PlayerPrefs.GetInt("levelConditions") + 1;
-        PlayerPrefs.SetInt("levelConditions", Tlvl);
+        int nextLevel = PlayerPrefs.GetInt("levelConditions") + 1;
+        PlayerPrefs.SetInt("levelConditions", nextLevel);
         Debug.Log(PlayerPrefs.GetInt("levelConditions"));
         TsAdsManager.ShowChartboost();
         Application.LoadLevel("2_GamePlay");
